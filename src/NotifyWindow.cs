@@ -102,6 +102,8 @@ namespace torriNia
 
         public NotifyWindow()
         {
+            InitializeComponent();
+
             // User painting with double buffering lets OnPaint and OnPaintBackground draw the
             // whole frame without flicker.
             SetStyle(ControlStyles.UserMouse | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
