@@ -289,9 +289,10 @@ namespace torriNia
 
         private void _menuItemOpenImageFolder_Click(object sender, EventArgs e)
         {
-            // The folder is everything before the last backslash, so "C:\shots\a.png" opens
-            // "C:\shots". A Link with no backslash makes Substring throw.
-            Process.Start("explorer", "\"" + Link.Substring(0, Link.LastIndexOfAny(new[] {'\\'})) + "\"");
+            // The folder is everything before the last directory separator, '\\' or '/', so
+            // "C:\shots\a.png" opens "C:\shots" and "/home/u/a.png" opens "/home/u". A Link with
+            // neither makes Substring throw.
+            Process.Start("explorer", "\"" + Link.Substring(0, Link.LastIndexOfAny(new[] {'\\', '/'})) + "\"");
         }
 
         protected override void OnPaint(PaintEventArgs e)
