@@ -36,10 +36,11 @@ namespace torriNia
             if (args.Length > 1)
             {
                 string phoneNumber = args[0];
+                string saveFolder = _getSaveFolder();
                 for (int i = 1; i < args.Length; i++)
                 {
                     string fileName = Path.GetFileName(args[i]);
-                    string savedPath = DirectoryHelper.GetFileName(_getSaveFolder(), fileName, phoneNumber);
+                    string savedPath = DirectoryHelper.GetFileName(saveFolder, fileName, phoneNumber);
                     new Image(File.ReadAllBytes(args[i])).SaveFile(savedPath);
                     NotifyWindowHelper.Show(5, "Image received", new[] {phoneNumber, fileName}, _notifyIcon, savedPath);
                 }

@@ -26,7 +26,7 @@ namespace torriNia
         {
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(KEY))
             {
-                return key == null ? null : key.GetValue(name)?.ToString();
+                return key?.GetValue(name)?.ToString();
             }
         }
 
