@@ -457,7 +457,8 @@ namespace torriNia
 
         /// <summary>
         /// The window closes only if the button is released still inside the close box. Dragging
-        /// off before release cancels the close.
+        /// off before release cancels the close. As in the Closing tick, the timer is stopped and
+        /// disposed first.
         /// </summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {
@@ -471,6 +472,8 @@ namespace torriNia
                 Point m = PointToClient(Cursor.Position);
                 if (rClose.Contains(m))
                 {
+                    viewClock.Stop();
+                    viewClock.Dispose();
                     Close();
                 }
             }

@@ -46,6 +46,24 @@ namespace torriNia.Tests
             Assert.True(shown.ElapsedMilliseconds >= 300);
         }
 
+        [Fact]
+        public void CloseBoxClickedWhileOpeningStopsTheViewTimer()
+        {
+            NotifyWindow window = new NotifyWindow("Image received", new[] {"a.jpg"});
+            window.Notify();
+            // The window opens upward from below the screen; the click comes once its close box shows.
+            _pumpUntil(() => window.Top < Screen.PrimaryScreen.Bounds.Bottom - 30);
+            Cursor.Position = window.PointToScreen(new System.Drawing.Point(window.ActualWidth - 15, 16));
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+            typeof(NotifyWindow).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] {click});
+            typeof(NotifyWindow).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] {click});
+
+            Assert.Equal(NotifyWindow.ClockStates.Opening, window.ClockState);
+            Assert.True(window.IsDisposed);
+            System.Windows.Forms.Timer viewClock = (System.Windows.Forms.Timer) typeof(NotifyWindow).GetField("viewClock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+            Assert.False(viewClock.Enabled);
+        }
+
         [Theory]
         [InlineData("_menuItemOpenImage", "/saved/15551234567/a b.jpg")]
         [InlineData("_menuItemOpenImageFolder", "/saved/15551234567")]
