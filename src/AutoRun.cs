@@ -13,18 +13,22 @@ namespace torriNia
 
         public static void Add()
         {
-            RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-            if (!IsStartupItem() && key != null)
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
             {
-                key.SetValue(APP_NAME, Application.ExecutablePath);
+                if (!IsStartupItem() && key != null)
+                {
+                    key.SetValue(APP_NAME, Application.ExecutablePath);
+                }
             }
         }
 
         public static bool IsStartupItem()
         {
-            RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-            // A missing Run key counts as already registered, so Add then writes nothing.
-            return key == null || key.GetValue(APP_NAME) != null;
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run"))
+            {
+                // A missing Run key counts as already registered, so Add then writes nothing.
+                return key == null || key.GetValue(APP_NAME) != null;
+            }
         }
 
         public static void Remove()
@@ -35,10 +39,12 @@ namespace torriNia
             {
                 return;
             }
-            RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-            if (key != null)
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
             {
-                key.DeleteValue(APP_NAME, throwOnMissingValue: false);
+                if (key != null)
+                {
+                    key.DeleteValue(APP_NAME, throwOnMissingValue: false);
+                }
             }
         }
     }

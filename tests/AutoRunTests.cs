@@ -7,24 +7,31 @@ namespace torriNia.Tests
 {
     public class AutoRunTests
     {
+        private const string RUN = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run";
+
         [Fact]
         public void AddRegistersTheProgramAndRemoveTakesItOut()
         {
-            // Windows always has the Run key; Mono's registry lacks it until it is made.
-            using (RegistryKey run = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run"))
+            // Windows always has the Run key; Mono's registry lacks it until it is made. The key is
+            // opened anew for each look, as under Mono closing a writable handle ends the others.
+            object saved;
+            using (RegistryKey run = Registry.CurrentUser.CreateSubKey(RUN))
             {
-                object saved = run.GetValue("torriNia");
+                saved = run.GetValue("torriNia");
                 run.DeleteValue("torriNia", false);
-                Assert.False(AutoRun.IsStartupItem());
+            }
+            Assert.False(AutoRun.IsStartupItem());
 
-                AutoRun.Add();
-                Assert.True(AutoRun.IsStartupItem());
-                Assert.Equal(Application.ExecutablePath, run.GetValue("torriNia"));
+            AutoRun.Add();
+            Assert.True(AutoRun.IsStartupItem());
+            Assert.Equal(Application.ExecutablePath, Registry.GetValue("HKEY_CURRENT_USER\\" + RUN, "torriNia", null));
 
-                AutoRun.Remove();
-                Assert.False(AutoRun.IsStartupItem());
-                Assert.Null(run.GetValue("torriNia"));
-                if (saved != null)
+            AutoRun.Remove();
+            Assert.False(AutoRun.IsStartupItem());
+            Assert.Null(Registry.GetValue("HKEY_CURRENT_USER\\" + RUN, "torriNia", null));
+            if (saved != null)
+            {
+                using (RegistryKey run = Registry.CurrentUser.CreateSubKey(RUN))
                 {
                     run.SetValue("torriNia", saved);
                 }
