@@ -5,11 +5,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Security.Permissions;
 using System.Windows.Forms;
-using torriNia;
-using Cursor = System.Windows.Forms.Cursor;
-using Font = System.Drawing.Font;
-using Screen = System.Windows.Forms.Screen;
-using TextBox = System.Windows.Forms.TextBox;
 
 // ReSharper disable InconsistentNaming
 
