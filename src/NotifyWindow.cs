@@ -42,37 +42,37 @@ namespace torriNia
         {
             Rectangle workingArea = Screen.PrimaryScreen.WorkingArea;
 
-            TaskBarInfo.TaskBarEdge location;
+            TaskBarInfo.TaskBarEdge edge;
             int size;
             bool autohide;
 
-            Point location2 = Point.Empty;
-            TaskBarInfo.GetTaskBarInfo(out location, out size, out autohide);
+            Point location = Point.Empty;
+            TaskBarInfo.GetTaskBarInfo(out edge, out size, out autohide);
 
-            switch (location)
+            switch (edge)
             {
                 case TaskBarInfo.TaskBarEdge.Bottom:
-                    location2 = new Point(workingArea.Right - Width,
+                    location = new Point(workingArea.Right - Width,
                         (workingArea.Height - Height) - 5);
                     break;
 
                 case TaskBarInfo.TaskBarEdge.Top:
-                    location2 = new Point(workingArea.Right - Width,
+                    location = new Point(workingArea.Right - Width,
                         workingArea.Top + Height + 5);
                     break;
 
                 case TaskBarInfo.TaskBarEdge.Left:
-                    location2 = new Point(workingArea.Left + 15,
+                    location = new Point(workingArea.Left + 15,
                         (workingArea.Height - Height) - 15);
                     break;
 
                 case TaskBarInfo.TaskBarEdge.Right:
-                    location2 = new Point((workingArea.Right - Width) - 15,
+                    location = new Point((workingArea.Right - Width) - 15,
                         (workingArea.Height - Height) - 5);
                     break;
             }
 
-            return location2;
+            return location;
         }
 
         #region Public Members
