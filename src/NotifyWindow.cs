@@ -192,7 +192,7 @@ namespace torriNia
             textBoxText.BorderStyle = BorderStyle.None;
             textBoxText.Location = new Point(10, textBoxTop);
             textBoxText.Multiline = true;
-            textBoxText.Name = "textBox1";
+            textBoxText.Name = "textBoxText";
             textBoxText.TabStop = false;
             textBoxText.ReadOnly = true;
             // The defaults give a text area of 173 by 111, starting 25 px from the top below the
@@ -242,7 +242,7 @@ namespace torriNia
                     new MenuItem[] {_menuItemOpenImageFolder, _menuItemOpenImage});
 
                 // A left click on the text opens the menu.
-                textBoxText.Click += textBox1_Click;
+                textBoxText.Click += textBoxText_Click;
             }
 
             Controls.Add(textBoxText);
@@ -268,11 +268,11 @@ namespace torriNia
             ClockState = ClockStates.Opening;
         }
 
-        private void textBox1_Click(object sender, EventArgs e)
+        private void textBoxText_Click(object sender, EventArgs e)
         {
-            // The lookup uses the name given at line 202, so the two must stay the same. The menu
-            // opens at the text box's top-left corner.
-            _contextMenu.Show(Controls.Find("textBox1", true)[0], new Point(0, 0));
+            // The lookup uses the Name that Notify gives the text box, so the two must stay the
+            // same. The menu opens at the text box's top-left corner.
+            _contextMenu.Show(Controls.Find("textBoxText", true)[0], new Point(0, 0));
         }
 
         private void _menuItemOpenImage_Click(object sender, EventArgs e)

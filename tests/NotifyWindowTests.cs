@@ -38,7 +38,7 @@ namespace torriNia.Tests
             };
             window.Notify();
 
-            Assert.EndsWith("+1 555\r\na.jpg", window.Controls.Find("textBox1", true)[0].Text);
+            Assert.EndsWith("+1 555\r\na.jpg", window.Controls.Find("textBoxText", true)[0].Text);
             _pumpUntil(() => window.ClockState == NotifyWindow.ClockStates.Showing);
             Assert.Equal(window.ActualHeight, window.Height);
             Stopwatch shown = Stopwatch.StartNew();
