@@ -566,8 +566,7 @@ namespace torriNia
                 // EM_GETLINECOUNT counts lines after word wrap, so the width must be set before
                 // this is read. Reading Handle creates the control's window if it does not exist
                 // yet.
-                int lineCount = NativeMethods.SendMessage(Handle, EM_GETLINECOUNT, IntPtr.Zero, IntPtr.Zero).ToInt32();
-                return lineCount;
+                return NativeMethods.SendMessage(Handle, EM_GETLINECOUNT, IntPtr.Zero, IntPtr.Zero).ToInt32();
             }
         }
 
