@@ -10,6 +10,8 @@ namespace torriNia
     /// </summary>
     internal static partial class NativeMethods
     {
+        public const int HWND_TOPMOST = -1;
+
         [StructLayout(LayoutKind.Sequential)]
         public struct RECT
         {

@@ -255,7 +255,7 @@ namespace torriNia
             Left = location.X;
             // NOACTIVATE shows the pop-up without taking focus from the window the user is working
             // in.
-            NativeMethods.SetWindowPos(Handle, -1, location.X, location.Y,
+            NativeMethods.SetWindowPos(Handle, NativeMethods.HWND_TOPMOST, location.X, location.Y,
                 ActualWidth, ActualHeight, (uint) SWP.NOACTIVATE);
 
             // Interval 1 asks for ticks as fast as the timer allows. Ticks run on the UI thread,

@@ -11,7 +11,6 @@ namespace torriNia
     internal static partial class NativeMethods
     {
         private const uint EM_GETLINECOUNT = 0xBA;
-        private const int HWND_TOPMOST = -1;
 
         public static bool ShowWindow(IntPtr hWnd, int nCmdShow)
         {
